@@ -1,4 +1,5 @@
 using UnityEngine;
+using Qarth;
 using DG.Tweening;
 using System;
 

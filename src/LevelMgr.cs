@@ -166,7 +166,7 @@ namespace SydaTia.Game
         /// Every call adds one point; a hit continues the combo and a miss resets it and removes
         /// the combo effect.
         /// </summary>
-        public void CheckCombo(bool isCombo)
+        public void CheckCombo(bool isCombo = true)
         {
             AudioMgr.S.PlaySoundShoot(TDConstTable.QueryString(ConstType.NORMAL_HIT));
             m_Score += 1;

@@ -100,7 +100,7 @@ namespace SydaTia.Game
         /// <summary>
         /// Clearing the last target immediately creates the next stage.
         /// </summary>
-        public void RemoveScore(int i, bool isCombo)
+        public void RemoveScore(int i, bool isCombo = true)
         {
             scoreDic.Remove(i);
             levelMgr.CheckCombo(isCombo);

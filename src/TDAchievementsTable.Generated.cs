@@ -100,4 +100,16 @@ namespace SydaTia.Game
 		}
 		
 	}
+
+	/// <summary>
+	/// One achievement row; groupIndex is its position in its TDAchievementType group.
+	/// </summary>
+	public class TDAchievement
+	{
+		public int groupIndex
+		{
+			get;
+			set;
+		}
+	}
 }

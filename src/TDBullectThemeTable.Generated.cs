@@ -151,4 +151,142 @@ namespace SydaTia.Game
 			return result;
 		}
 	}
+
+	/// <summary>
+	/// DataTable
+	/// </summary>
+	public static class TDBullectThemeTable
+	{
+		/// <summary>
+		/// 获取指定Boss之皮肤Id
+		/// </summary>
+		public static List<int> GetIdByBossId(int bossId)
+		{
+			List<int> result = new List<int>();
+			foreach (TDBullectTheme tDBullectTheme in m_DataList)
+			{
+				if (tDBullectTheme.bossId == bossId)
+				{
+					result.Add(tDBullectTheme.id);
+				}
+			}
+			return result;
+		}
+
+		#region DataTable generated
+
+		/// <summary>
+		/// MetaData
+		/// </summary>
+		private static Qarth.TDTableMetaData m_MetaData = new Qarth.TDTableMetaData((DTableOnParse)Parse, "bullectTheme");	
+		
+		/// <summary>
+		/// 成员变量
+		/// </summary>
+		private static Dictionary<int, TDBullectTheme> m_DataCache = new Dictionary<int, TDBullectTheme>();
+		private static List<TDBullectTheme> m_DataList = new List<TDBullectTheme>();
+
+
+		/// <summary>
+		/// 某行数据Add之后的后续处理，由TableScanner.cs在生成代码时根据配表格式的定义自动生成
+		/// </summary>
+		private static void CompleteRowAdd(TDBullectTheme tdData)
+		{
+		}
+
+		/// <summary>
+		/// 获取元数据
+		/// </summary>
+		public static Qarth.TDTableMetaData metaData
+		{
+			get
+			{
+				return m_MetaData;
+			}
+		}
+
+		/// <summary>
+		/// 解析并填充到DataTable
+		/// </summary>
+		public static void Parse(byte[] fileData)
+		{
+			m_DataCache.Clear();
+			m_DataList.Clear();
+			DataStreamReader dataR = new Qarth.DataStreamReader(fileData);
+			int rowcount = dataR.GetRowCount();
+			int[] filedIndex = dataR.GetFieldIndex(TDBullectTheme.GetFieldHeadIndex());
+			for (int i = 0; i < rowcount; i++)
+			{
+				TDBullectTheme memberInstance = new TDBullectTheme();
+				memberInstance.ReadRow(dataR, filedIndex);
+				OnAddRow(memberInstance);
+				
+				memberInstance.Reset();
+				CompleteRowAdd(memberInstance);
+			}
+			Qarth.Log.i(string.Format("Parse Success TDBullectTheme"));
+		}
+		
+
+		private static void OnAddRow(TDBullectTheme memberInstance)
+		{		
+			int tableKey = memberInstance.id;
+
+
+			if (m_DataCache.ContainsKey(tableKey))
+			{
+				Qarth.Log.e(string.Format("Invaild,  TDBullectThemeTable Id already exists {0}", tableKey));
+				return;
+			}
+		
+			m_DataCache.Add(tableKey, memberInstance);	
+			m_DataList.Add(memberInstance);
+		}
+		
+		/// <summary>
+		/// 刷新数据, 可以热更$TABLE.bytes调用
+		/// </summary>
+		public static void Reload(byte[] fileData)
+		{
+			Parse(fileData);
+		}
+		
+		/// <summary>
+		/// 有效表格行数，不包括Key行
+		/// </summary>
+		public static int count
+		{
+			get
+			{
+				return m_DataCache.Count;
+			}
+		}
+		
+		/// <summary>
+		/// 获取表格所有数据
+		/// </summary>
+		public static List<TDBullectTheme> dataList
+		{
+			get
+			{
+				return m_DataList;
+			}
+		}
+		
+		/// <summary>
+		/// 根据Key获取数据
+		/// </summary>
+		public static TDBullectTheme GetData(int key)
+		{	
+			if (m_DataCache.ContainsKey(key))
+			{
+				return m_DataCache[key];
+			}
+			Qarth.Log.w(string.Format("Can't find key {0} in TDBullectTheme", key));
+			return null;
+		}
+	
+		#endregion
+	
+	}
 }
