@@ -50,6 +50,7 @@ namespace SydaTia.Game
             EventSystem.S.Register(EventID.Restart, Restart);
             EventSystem.S.Register(EventID.Relive, Revive);
             EventSystem.S.Register(EngineEventID.OnApplicationFocusChange,RecordLastPlayTime);
+            EventSystem.S.Register(EngineEventID.OnApplicationPauseChange, OnApplicationPauseChange);
 
             // The level starts in LevelInit, which opens the start panel; GameStart later moves it
             // to LevelStart.
@@ -473,6 +474,7 @@ namespace SydaTia.Game
             {
                 return;
             }
+            UIMgr.S.OpenPanel(UIID.SuggestionPanel);
         }
 
         public long GetBaseRewardMoney()

@@ -71,6 +71,7 @@ namespace SydaTia.Game
             Qarth.UIDataTable.AddPanelData<UIID>(UIID.DyingPanel, null, "GamePanel/DyingPanel", true, 0);
             Qarth.UIDataTable.AddPanelData<UIID>(UIID.SettlementPanel, null, "GamePanel/SettlementPanel", true, 0);
             Qarth.UIDataTable.AddPanelData<UIID>(UIID.CoinsPopPanel, null, "GamePanel/CoinsPopPanel", true, 0);
+            Qarth.UIDataTable.AddPanelData<UIID>(UIID.SuggestionPanel, null, "GamePanel/SuggestionPanel", true, 0);
 
             // Only the skin panel comes after this switch, and the mode stays off when
             // registration ends.
