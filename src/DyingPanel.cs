@@ -101,6 +101,7 @@ namespace SydaTia.Game
 
         private void NoButtonEvent()
         {
+            TMonoSingleton<LevelMgr>.S.GameOverLevel();
             CloseSelfPanel();
             TMonoSingleton<UIMgr>.S.OpenPanel<UIID>(UIID.SettlementPanel);
         }
