@@ -35,6 +35,7 @@ namespace SydaTia.Game
             base.Init(id, colorId);
             isBoss = false;
             m_IsHit = false;
+            m_Hp = 10;
 
             // Each id steps the segment 80 degrees around the ring, and m_IsLeft (1 or -1) flips
             // the direction, so id 2 with m_IsLeft 1 sits at -160 degrees.
