@@ -13,12 +13,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.m_OnStepComplete = action;
-            return t;
-        }
-
         public static T SetLoops<T>(this T t, int loops) where T : Tween
         {
             return t.SetLoops(loops, t.m_LoopType);
@@ -40,12 +34,6 @@ namespace DG.Tweening
         public static T SetAutoKill<T>(this T t, bool autoKill = true) where T : Tween
         {
             t.m_AutoKill = autoKill;
-            return t;
-        }
-
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
-        {
-            t.m_Ease = ease;
             return t;
         }
     }
@@ -129,27 +117,25 @@ namespace DG.Tweening
                 start.z + size * (float)Math.Cos(turn * (half + 2)));
         }
 
-        // Only the alpha changes; the other channels are read back each frame.
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            return new ValueTweener<float>(target, () => target.color.a,
-                v =>
-                {
-                    Color c = target.color;
-                    c.a = v;
-                    target.color = c;
-                },
-                (s, p) => TweenMath.Lerp(s, endValue, p), duration);
+            return Fade(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
-            return new ValueTweener<float>(target, () => target.color.a,
+            return Fade(target, () => target.color, c => target.color = c, endValue, duration);
+        }
+
+        // Only the alpha changes; the other channels are read back each frame.
+        private static Tweener Fade(object target, Func<Color> getter, Action<Color> setter, float endValue, float duration)
+        {
+            return new ValueTweener<float>(target, () => getter().a,
                 v =>
                 {
-                    Color c = target.color;
+                    Color c = getter();
                     c.a = v;
-                    target.color = c;
+                    setter(c);
                 },
                 (s, p) => TweenMath.Lerp(s, endValue, p), duration);
         }
@@ -180,11 +166,6 @@ namespace DG.Tweening
         }
 
         public static int DOKill(this Component target, bool complete = false)
-        {
-            return TweenRunner.Kill(target, complete);
-        }
-
-        public static int DOKill(this Material target, bool complete = false)
         {
             return TweenRunner.Kill(target, complete);
         }

@@ -6,18 +6,14 @@ namespace DG.Tweening
 {
     public enum LoopType { Restart, Yoyo, Incremental }
 
-    // Accepted by SetEase; every tween here runs linearly.
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InBack, OutBack, InOutBack, OutBounce }
-
     public enum PathType { Linear, CatmullRom }
 
-    public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
+    public enum PathMode { Full3D = 1 }
 
     [Flags]
-    public enum AxisConstraint { None = 0, X = 2, Y = 4, Z = 8, W = 16 }
+    public enum AxisConstraint { None = 0, X = 2, Y = 4, Z = 8 }
 
     public delegate void TweenCallback();
-    public delegate void TweenCallback<in T>(T value);
 
     public abstract class Tween
     {
@@ -27,14 +23,11 @@ namespace DG.Tweening
         internal int m_Loops = 1;           // -1: forever
         internal LoopType m_LoopType = LoopType.Restart;
         internal bool m_AutoKill = true;
-        internal Ease m_Ease = Ease.Linear;
         internal TweenCallback m_OnComplete;
-        internal TweenCallback m_OnStepComplete;
         internal Sequence m_Owner;
         internal bool m_Killed;
         internal bool m_Begun;              // start values taken
         internal bool m_Completed;
-        internal int m_DoneLoops;
         internal double m_Elapsed;          // top-level tweens: time since their first update
 
         internal float FullDuration
@@ -52,7 +45,6 @@ namespace DG.Tweening
         internal virtual void Rewind()
         {
             m_Completed = false;
-            m_DoneLoops = 0;
         }
 
         internal virtual bool HasDeadTarget()
@@ -102,15 +94,6 @@ namespace DG.Tweening
                 }
             }
             Apply(loop, frac);
-            int passed = end ? m_Loops : loop;
-            while (m_DoneLoops < passed && !m_Killed)
-            {
-                m_DoneLoops++;
-                if (m_OnStepComplete != null)
-                {
-                    m_OnStepComplete();
-                }
-            }
             if (end && !m_Completed && !m_Killed)
             {
                 m_Completed = true;
@@ -133,21 +116,6 @@ namespace DG.Tweening
                 Goto(FullDuration);
             }
             m_Killed = true;
-        }
-
-        public bool IsActive()
-        {
-            return !m_Killed;
-        }
-
-        public bool IsPlaying()
-        {
-            return !m_Killed && m_Begun && !m_Completed;
-        }
-
-        public bool IsComplete()
-        {
-            return m_Completed;
         }
     }
 

@@ -82,21 +82,6 @@ namespace DG.Tweening
 
     public static class DOTween
     {
-        public static Tweener To(Func<float> getter, Action<float> setter, float endValue, float duration)
-        {
-            return new ValueTweener<float>(null, getter, setter, (s, p) => TweenMath.Lerp(s, endValue, p), duration);
-        }
-
-        public static Tweener To(Func<Vector2> getter, Action<Vector2> setter, Vector2 endValue, float duration)
-        {
-            return new ValueTweener<Vector2>(null, getter, setter, (s, p) => TweenMath.Lerp(s, endValue, p), duration);
-        }
-
-        public static Tweener To(Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration)
-        {
-            return new ValueTweener<Vector3>(null, getter, setter, (s, p) => TweenMath.Lerp(s, endValue, p), duration);
-        }
-
         public static Tweener To(Func<Color> getter, Action<Color> setter, Color endValue, float duration)
         {
             return new ValueTweener<Color>(null, getter, setter, (s, p) => TweenMath.Lerp(s, endValue, p), duration);
@@ -106,19 +91,6 @@ namespace DG.Tweening
         {
             return new Sequence();
         }
-
-        public static int Kill(object target, bool complete = false)
-        {
-            return TweenRunner.Kill(target, complete);
-        }
-    }
-
-    public static class DOVirtual
-    {
-        public static Tweener Float(float from, float to, float duration, TweenCallback<float> onVirtualUpdate)
-        {
-            return new ValueTweener<float>(null, () => from, v => onVirtualUpdate(v), (s, p) => TweenMath.Lerp(s, to, p), duration);
-        }
     }
 
     // Unclamped interpolation (incremental loops go past 1).
@@ -127,11 +99,6 @@ namespace DG.Tweening
         public static float Lerp(float a, float b, float p)
         {
             return a + (b - a) * p;
-        }
-
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float p)
-        {
-            return new Vector2(Lerp(a.x, b.x, p), Lerp(a.y, b.y, p));
         }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float p)

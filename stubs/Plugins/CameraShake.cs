@@ -71,11 +71,6 @@ namespace EZCameraShake
             }
         }
 
-        public float NormalizedFadeTime
-        {
-            get { return m_Fade; }
-        }
-
         public CameraShakeState CurrentState
         {
             get
@@ -90,21 +85,6 @@ namespace EZCameraShake
                 }
                 return m_Sustain ? CameraShakeState.Sustained : CameraShakeState.Inactive;
             }
-        }
-
-        public bool IsShaking
-        {
-            get { return CurrentState != CameraShakeState.Inactive; }
-        }
-
-        public bool IsFadingIn
-        {
-            get { return CurrentState == CameraShakeState.FadingIn; }
-        }
-
-        public bool IsFadingOut
-        {
-            get { return CurrentState == CameraShakeState.FadingOut; }
         }
 
         // Advances the fade and returns this frame's shake: each axis a smooth wave in [-1, 1] times the magnitude and fade.

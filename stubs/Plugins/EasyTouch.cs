@@ -7,7 +7,6 @@ namespace HedgehogTeam.EasyTouch
     {
         public bool isOverGui;
         public Vector2 swipeVector;
-        public Vector2 position;
     }
 
     public class EasyTouch

@@ -36,7 +36,7 @@ namespace Qarth
             m_ResetHooks.Add(hook);
         }
 
-        // Like Unity does for callbacks: log the exception, record it, go on.
+        // Like Unity does for callbacks (Lifecycle.Invoke reports through here too): log the exception, record it, go on.
         internal static void Report(Exception e)
         {
             Debug.LogException(e);
@@ -44,12 +44,7 @@ namespace Qarth
         }
     }
 
-    public interface ISingleton
-    {
-        void OnSingletonInit();
-    }
-
-    public class TSingleton<T> : ISingleton where T : TSingleton<T>, new()
+    public class TSingleton<T> where T : TSingleton<T>, new()
     {
         private static T m_Instance;
 
@@ -72,7 +67,7 @@ namespace Qarth
         }
     }
 
-    public class TMonoSingleton<T> : MonoBehaviour, ISingleton where T : TMonoSingleton<T>
+    public class TMonoSingleton<T> : MonoBehaviour where T : TMonoSingleton<T>
     {
         private static T m_Instance;
 
@@ -106,8 +101,6 @@ namespace Qarth
     {
         OnApplicationFocusChange = 100000,
         OnApplicationPauseChange,
-        OnApplicationQuit,
-        BackKeyDown,
     }
 
     public class EventSystem : TSingleton<EventSystem>
@@ -143,11 +136,6 @@ namespace Qarth
             {
                 list.Remove(fun);
             }
-        }
-
-        public void UnRegister<T>(T key) where T : IConvertible
-        {
-            m_Handlers.Remove(Convert.ToInt32(key));
         }
 
         public bool Send<T>(T key, params object[] param) where T : IConvertible

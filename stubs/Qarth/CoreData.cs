@@ -257,19 +257,6 @@ namespace Qarth
             int.TryParse(ReadString().Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
             return value;
         }
-
-        public float ReadFloat()
-        {
-            float value;
-            float.TryParse(ReadString().Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out value);
-            return value;
-        }
-
-        public bool ReadBool()
-        {
-            string s = ReadString().Trim();
-            return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
-        }
     }
 
     public struct EInt
@@ -290,11 +277,6 @@ namespace Qarth
         {
             return new EInt(value);
         }
-
-        public override string ToString()
-        {
-            return m_Value.ToString();
-        }
     }
 
     // The "const" table: columns Key and Value.
@@ -306,11 +288,6 @@ namespace Qarth
         public static TDTableMetaData metaData
         {
             get { return m_MetaData; }
-        }
-
-        public static int count
-        {
-            get { return m_Values.Count; }
         }
 
         public static void Parse(byte[] fileData)
@@ -349,18 +326,6 @@ namespace Qarth
         {
             string value;
             return m_Values.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
-        public static int QueryInt(string key, int defaultValue = 0)
-        {
-            int value;
-            return int.TryParse(QueryString(key, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
-        }
-
-        public static float QueryFloat(string key, float defaultValue = 0f)
-        {
-            float value;
-            return float.TryParse(QueryString(key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
         }
     }
 }

@@ -29,12 +29,6 @@ namespace Qarth
             m_AlwaysCreate = alwaysCreate;
         }
 
-        // Kept for the callers; states are registered as instances, so each id maps to one state.
-        public bool alwaysCreate
-        {
-            get { return m_AlwaysCreate; }
-        }
-
         public void RegisterState<K>(K key, FSMState<T> state) where K : IConvertible
         {
             m_States[Convert.ToInt32(key)] = state;
@@ -57,11 +51,6 @@ namespace Qarth
         public FSMStateMachine(T entity)
         {
             m_Entity = entity;
-        }
-
-        public T entity
-        {
-            get { return m_Entity; }
         }
 
         public FSMState<T> currentState

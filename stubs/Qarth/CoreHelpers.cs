@@ -31,13 +31,6 @@ namespace Qarth
             float.TryParse((s ?? string.Empty).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out value);
             return value;
         }
-
-        public static int String2Int(string s)
-        {
-            int value;
-            int.TryParse((s ?? string.Empty).Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
-            return value;
-        }
     }
 
     public static class UnityExtensions

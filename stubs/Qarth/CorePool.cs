@@ -28,11 +28,6 @@ namespace Qarth
             m_Pools.Clear();
         }
 
-        public bool HasPool(string name)
-        {
-            return m_Pools.ContainsKey(name);
-        }
-
         public void AddPool(string name, GameObject prefab, int maxCount, int initCount)
         {
             if (m_Pools.ContainsKey(name))
@@ -159,14 +154,6 @@ namespace Qarth
                 m_BlankSprites.Add(name, sprite);
             }
             return sprite;
-        }
-
-        public void Recycle2Cache()
-        {
-        }
-
-        public void ReleaseAll()
-        {
         }
 
         internal static void ClearCache()

@@ -19,11 +19,6 @@ namespace Qarth
         // The background music asked for last; it plays while music is enabled.
         public string currentMusic { get; private set; }
 
-        public bool isMusicPlaying
-        {
-            get { return isMusicEnable && !string.IsNullOrEmpty(currentMusic); }
-        }
-
         public bool isSoundEnable
         {
             get { return PlayerPrefs.GetInt(SOUND_KEY, 1) == 1; }
@@ -57,11 +52,6 @@ namespace Qarth
             currentMusic = name;
             playedMusic.Add(name);
             return m_NextId++;
-        }
-
-        public void StopBg()
-        {
-            currentMusic = null;
         }
 
         public void SetPitch(int id, float pitch)

@@ -50,11 +50,6 @@ namespace Qarth
             m_Name = adName;
         }
 
-        public string adName
-        {
-            get { return m_Name; }
-        }
-
         public bool isAdReady
         {
             get { return AdsMgr.S.testReady; }
@@ -70,11 +65,6 @@ namespace Qarth
         public static AdDisplayer Builder()
         {
             return new AdDisplayer();
-        }
-
-        public bool forceShow
-        {
-            get { return m_ForceShow; }
         }
 
         public AdDisplayer SetForceShow(bool force)

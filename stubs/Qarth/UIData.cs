@@ -64,11 +64,6 @@ namespace Qarth
         private static readonly Dictionary<int, PanelData> m_Panels = new Dictionary<int, PanelData>();
         private static bool m_ABMode;
 
-        public static bool isABMode
-        {
-            get { return m_ABMode; }
-        }
-
         public static void SetABMode(bool ab)
         {
             m_ABMode = ab;

@@ -17,11 +17,6 @@ namespace Qarth
             UIDataTable.Reset();
         }
 
-        public List<AbstractPanel> openPanels
-        {
-            get { return new List<AbstractPanel>(m_OpenPanels); }
-        }
-
         public AbstractPanel OpenPanel<T>(T uiID, params object[] args) where T : IConvertible
         {
             return OpenPanelByID(Convert.ToInt32(uiID), args);
@@ -90,15 +85,6 @@ namespace Qarth
                 }
             }
             return null;
-        }
-
-        public void ClosePanel<T>(T uiID) where T : IConvertible
-        {
-            AbstractPanel panel = FindPanelByID(Convert.ToInt32(uiID));
-            if (panel != null)
-            {
-                ClosePanel(panel);
-            }
         }
 
         public void ClosePanel(AbstractPanel panel)

@@ -9,8 +9,7 @@ namespace Qarth
     {
         NONE,
         BLOCK,
-        PROCESS,
-        PROCESS_AND_BLOCK,
+        PROCESS_AND_BLOCK = 3,
     }
 
     public class AbstractPanel : MonoBehaviour
@@ -185,10 +184,6 @@ namespace Qarth
 
     public class AbstractModule : MonoBehaviour
     {
-        public AbstractModule()
-        {
-        }
-
         private void Awake()
         {
             OnComAwake();

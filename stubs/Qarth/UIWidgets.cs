@@ -18,16 +18,6 @@ namespace Qarth
         private Action<Transform, int> m_CellRenderer;
         private int m_CurrentIndex;
 
-        public int currentIndex
-        {
-            get { return m_CurrentIndex; }
-        }
-
-        public int dataCount
-        {
-            get { return m_Cells.Count; }
-        }
-
         public void SetCellRenderer(Action<Transform, int> renderer)
         {
             m_CellRenderer = renderer;

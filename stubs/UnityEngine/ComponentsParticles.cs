@@ -6,21 +6,8 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    public struct GradientColorKey
-    {
-        public Color color;
-        public float time;
-
-        public GradientColorKey(Color color, float time)
-        {
-            this.color = color;
-            this.time = time;
-        }
-    }
-
     public class Gradient
     {
-        public GradientColorKey[] colorKeys = new GradientColorKey[0];
     }
 
     public enum ParticleSystemGradientMode
@@ -41,12 +28,6 @@ namespace UnityEngine
             {
                 constantMin = constant;
                 constantMax = constant;
-            }
-
-            public MinMaxCurve(float min, float max)
-            {
-                constantMin = min;
-                constantMax = max;
             }
 
             public float constant
@@ -137,28 +118,10 @@ namespace UnityEngine
                 set { m_System.m_StartLifetime = value; }
             }
 
-            public MinMaxCurve startSize
-            {
-                get { return m_System.m_StartSize; }
-                set { m_System.m_StartSize = value; }
-            }
-
             public MinMaxGradient startColor
             {
                 get { return m_System.m_StartColor; }
                 set { m_System.m_StartColor = value; }
-            }
-
-            public int maxParticles
-            {
-                get { return m_System.m_MaxParticles; }
-                set { m_System.m_MaxParticles = value; }
-            }
-
-            public bool playOnAwake
-            {
-                get { return m_System.m_PlayOnAwake; }
-                set { m_System.m_PlayOnAwake = value; }
             }
         }
 
@@ -195,7 +158,6 @@ namespace UnityEngine
         private float m_Duration = 5f;
         private bool m_Loop = true;
         private MinMaxCurve m_StartLifetime = new MinMaxCurve(5f);
-        private MinMaxCurve m_StartSize = new MinMaxCurve(1f);
         private MinMaxGradient m_StartColor = new MinMaxGradient(Color.white);
         private int m_MaxParticles = 1000;
         private bool m_PlayOnAwake = true;
@@ -240,28 +202,6 @@ namespace UnityEngine
             get { return InPhase() || particleCount > 0; }
         }
 
-        public bool isStopped
-        {
-            get { return !isPlaying; }
-        }
-
-        public float time
-        {
-            get
-            {
-                if (!Run.playing)
-                {
-                    return 0f;
-                }
-                float elapsed = Time.time - Run.playStart;
-                if (m_Loop)
-                {
-                    return m_Duration > 0f ? elapsed % m_Duration : 0f;
-                }
-                return Math.Min(elapsed, m_Duration);
-            }
-        }
-
         public int particleCount
         {
             get
@@ -285,18 +225,6 @@ namespace UnityEngine
                 }
                 return Math.Min(count, m_MaxParticles);
             }
-        }
-
-        public bool IsAlive()
-        {
-            foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
-            {
-                if (ps.isPlaying)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         // Play, Stop and Clear act on the child systems too, like Unity's default withChildren = true.

@@ -19,7 +19,6 @@ namespace UnityEngine
 
     public class CircleCollider2D : Collider2D
     {
-        public float radius = 0.5f;
     }
 
     public class PolygonCollider2D : Collider2D

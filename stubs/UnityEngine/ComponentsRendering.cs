@@ -59,12 +59,6 @@ namespace UnityEngine
             m_Colors = new Dictionary<string, Color>(source.m_Colors);
         }
 
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
         public Color GetColor(string propertyName)
         {
             Color c;
@@ -75,11 +69,6 @@ namespace UnityEngine
         public void SetColor(string propertyName, Color value)
         {
             m_Colors[propertyName] = value;
-        }
-
-        public bool HasProperty(string propertyName)
-        {
-            return m_Colors.ContainsKey(propertyName);
         }
     }
 
@@ -92,12 +81,6 @@ namespace UnityEngine
         {
             get { return m_Enabled; }
             set { m_Enabled = value; }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return m_SharedMaterial; }
-            set { m_SharedMaterial = value; }
         }
 
         // Like Unity: the first read gives this renderer its own copy of the shared material (a blank one when none).
@@ -143,7 +126,6 @@ namespace UnityEngine
 
     public class SpriteMask : Renderer
     {
-        public Sprite sprite;
     }
 
     public class MeshRenderer : Renderer
@@ -168,30 +150,12 @@ namespace UnityEngine
             m_Bools[name] = value;
         }
 
-        public bool GetBool(string name)
-        {
-            bool value;
-            m_Bools.TryGetValue(name, out value);
-            return value;
-        }
-
         public void SetTrigger(string name)
         {
             if (!m_Triggers.Contains(name))
             {
                 m_Triggers.Add(name);
             }
-        }
-
-        public void ResetTrigger(string name)
-        {
-            m_Triggers.Remove(name);
-        }
-
-        // Not Unity API: lets a host or test see that a trigger was set (nothing consumes triggers here).
-        public bool IsTriggerSet(string name)
-        {
-            return m_Triggers.Contains(name);
         }
     }
 }

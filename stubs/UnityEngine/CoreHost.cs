@@ -153,31 +153,19 @@ namespace UnityEngine
     {
         public static float deltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
-            unscaledTime += dt;
-            realtimeSinceStartup += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
-            frameCount++;
         }
 
         internal static void Reset()
         {
             deltaTime = 0f;
             time = 0f;
-            unscaledDeltaTime = 0f;
-            unscaledTime = 0f;
-            realtimeSinceStartup = 0f;
             timeScale = 1f;
-            frameCount = 0;
         }
     }
 
@@ -187,8 +175,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
 
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
-
-        public static bool GetKey(KeyCode key) => s_Down.Contains(key);
 
         internal static void BeginFrame()
         {
@@ -211,16 +197,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        Mouse0 = 323, Mouse1, Mouse2
+        Space = 32
     }
 }

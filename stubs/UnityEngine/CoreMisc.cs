@@ -11,15 +11,6 @@ namespace UnityEngine
     {
     }
 
-    public enum RuntimePlatform
-    {
-        WindowsPlayer,
-        OSXPlayer,
-        LinuxPlayer,
-        Android,
-        IPhonePlayer
-    }
-
     public static class Application
     {
         private static string s_PersistentDataPath;
@@ -44,9 +35,6 @@ namespace UnityEngine
         }
 
         public static bool isPlaying => true;
-
-        public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer
-            : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
     }
 
     // Values in memory, written to <persistentDataPath>/PlayerPrefs.json on every Set and Save, read on first use.
@@ -83,9 +71,7 @@ namespace UnityEngine
 
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Data.strings.TryGetValue(key, out string v) ? v : defaultValue;
-        public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Data.ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) => Data.floats.TryGetValue(key, out float v) ? v : defaultValue;
 
         public static void SetString(string key, string value)
@@ -109,13 +95,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static bool HasKey(string key) => Data.strings.ContainsKey(key) || Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key);
-
-        public static void DeleteKey(string key)
-        {
-            DeleteKey(key, true);
-        }
-
         private static void DeleteKey(string key, bool save)
         {
             Store d = Data;
@@ -124,12 +103,6 @@ namespace UnityEngine
             {
                 Save();
             }
-        }
-
-        public static void DeleteAll()
-        {
-            s_Store = new Store();
-            Save();
         }
 
         public static void Save()
@@ -141,21 +114,6 @@ namespace UnityEngine
     // Writes to standard error.
     public static class Debug
     {
-        public static void Log(object message)
-        {
-            Console.Error.WriteLine(message);
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Console.Error.WriteLine(format, args);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Console.Error.WriteLine("Warning: " + message);
-        }
-
         public static void LogError(object message)
         {
             Console.Error.WriteLine("Error: " + message);

@@ -37,8 +37,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)ObjectCloner.Clone(original, null);
 
-        public static Object Instantiate(Object original) => ObjectCloner.Clone(original, null);
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)ObjectCloner.Clone(original, parent);
 
         public static void Destroy(Object obj)
@@ -111,10 +109,6 @@ namespace UnityEngine
         internal bool m_Building;
         private string m_Tag = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, false, typeof(Transform))
         {
         }
@@ -141,8 +135,6 @@ namespace UnityEngine
         }
 
         public Transform transform => m_Transform;
-
-        public GameObject gameObject => this;
 
         public string tag
         {
@@ -416,11 +408,8 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => m_GameObject.SendMessage(methodName, value);
 
         internal virtual bool IsEnabledFlag => true;
 
@@ -502,8 +491,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => m_Enabled && !m_Destroyed && m_GameObject.activeInHierarchy;
-
         internal override bool IsEnabledFlag => m_Enabled;
     }
 
@@ -570,8 +557,7 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                Debug.LogException(e);
-                Host.errors.Add(e.GetType().Name + ": " + e.Message);
+                Qarth.QarthRuntime.Report(e);
             }
         }
     }

@@ -1,16 +1,14 @@
 // Stand-in for UnityEngine's Transform and RectTransform (Unity engine is not available here): parent/child tree and pose math.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum Space
     {
-        World,
-        Self
+        Self = 1
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_Parent;
         internal readonly List<Transform> m_Children = new List<Transform>();
@@ -134,7 +132,6 @@ namespace UnityEngine
         }
 
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
         public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p)
@@ -178,19 +175,6 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => m_Children[index];
 
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (t.m_Parent is not null)
-                {
-                    t = t.m_Parent;
-                }
-                return t;
-            }
-        }
-
         // "a/b": direct children by name at each step, inactive ones included; null when missing.
         public Transform Find(string path)
         {
@@ -214,38 +198,9 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public int GetSiblingIndex() => m_Parent is null ? 0 : m_Parent.m_Children.IndexOf(this);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (m_Parent is null)
-            {
-                return;
-            }
-            List<Transform> list = m_Parent.m_Children;
-            list.Remove(this);
-            list.Insert(Mathf.Clamp(index, 0, list.Count), this);
-        }
-
-        public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
     }
 
-    // Anchors at the parent's centre: anchoredPosition is the local x/y.
     public class RectTransform : Transform
     {
-        private Vector2 m_SizeDelta = new Vector2(100f, 100f);
-
-        public Vector2 sizeDelta
-        {
-            get { return m_SizeDelta; }
-            set { m_SizeDelta = value; }
-        }
-
-        public Vector2 anchoredPosition
-        {
-            get { return new Vector2(m_LocalPosition.x, m_LocalPosition.y); }
-            set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
-        }
     }
 }

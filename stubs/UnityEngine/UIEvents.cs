@@ -15,11 +15,6 @@ namespace UnityEngine.Events
             m_Calls += call;
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            m_Calls -= call;
-        }
-
         public void RemoveAllListeners()
         {
             m_Calls = null;
@@ -42,16 +37,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             m_Calls += call;
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            m_Calls -= call;
-        }
-
-        public void RemoveAllListeners()
-        {
-            m_Calls = null;
         }
 
         public void Invoke(T0 arg0)
