@@ -61,25 +61,25 @@ namespace DG.Tweening
                     s.z + TweenMath.DeltaAngle(s.z, endValue.z) * p), duration);
         }
 
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
             return new ValueTweener<float>(target, () => target.localPosition.x,
                 v =>
                 {
                     Vector3 pos = target.localPosition;
-                    pos.x = snapping ? (float)Math.Round(v) : v;
+                    pos.x = v;
                     target.localPosition = pos;
                 },
                 (s, p) => TweenMath.Lerp(s, endValue, p), duration);
         }
 
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
             return new ValueTweener<float>(target, () => target.position.y,
                 v =>
                 {
                     Vector3 pos = target.position;
-                    pos.y = snapping ? (float)Math.Round(v) : v;
+                    pos.y = v;
                     target.position = pos;
                 },
                 (s, p) => TweenMath.Lerp(s, endValue, p), duration);
