@@ -38,10 +38,19 @@ namespace SydaTia.Example
                     Host.Advance(float.Parse(words[1], CultureInfo.InvariantCulture), Scene.Frame);
                     break;
                 case "click":
-                    ((Button)PanelField(words[1], words[2])).onClick.Invoke();
+                    Click(words[1] + "." + words[2], (Button)PanelField(words[1], words[2]));
                     break;
                 case "toggle":
-                    ((Toggle)PanelField(words[1], words[2])).isOn = words[3] == "on";
+                    var toggle = (Toggle)PanelField(words[1], words[2]);
+                    if (Reaches(words[1] + "." + words[2], toggle))
+                    {
+                        toggle.isOn = words[3] == "on";
+                    }
+                    break;
+                case "cell":
+                    var list = (UGridListView)PanelField("SkinPanel", "m_ListView");
+                    Click("SkinPanel cell " + words[1] + " " + words[2],
+                        list == null ? null : list.GetCellRootByIndex(int.Parse(words[1])).GetChild(int.Parse(words[2])).GetComponent<Button>());
                     break;
                 case "tap":
                     EasyTouch.RaiseTouchStart(new Gesture { isOverGui = false });
@@ -142,9 +151,31 @@ namespace SydaTia.Example
             return UIMgr.S.FindPanel((EngineUI)Enum.Parse(typeof(EngineUI), panelName));
         }
 
+        /// <summary>
+        /// As Unity's event system: a control of a closed panel, hidden in the hierarchy or not interactable gets no click.
+        /// </summary>
+        bool Reaches(string name, Selectable control)
+        {
+            string why = control == null ? "not on screen" : !control.gameObject.activeInHierarchy ? "hidden" : !control.interactable ? "disabled" : null;
+            if (why != null)
+            {
+                m_Out.WriteLine(name + " is " + why);
+            }
+            return why == null;
+        }
+
+        void Click(string name, Button button)
+        {
+            if (Reaches(name, button))
+            {
+                button.onClick.Invoke();
+            }
+        }
+
         static object PanelField(string panelName, string field)
         {
-            return Scene.Get(FindPanel(panelName), field);
+            var panel = FindPanel(panelName);
+            return panel == null ? null : Scene.Get(panel, field);
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Qarth;
 using SydaTia.Example;
@@ -101,7 +102,9 @@ namespace SydaTia.Tests
                 Assert.False(Visible("SettingPanelNew", "m_SoundToggleText"));
                 Assert.True(Visible("SettingPanelNew", "m_MusicToggleText"));
                 Assert.False(Visible("SettingPanelNew", "m_VibrationToggleText"));
-                next.Run("click SettingPanelNew m_CloseButtonl");
+                // The back key closes it too.
+                next.Run("key escape");
+                Assert.Null(Session.FindPanel("SettingPanelNew"));
             }
         }
 
@@ -111,11 +114,6 @@ namespace SydaTia.Tests
         {
             var list = (UGridListView)Scene.Get(Session.FindPanel("SkinPanel"), "m_ListView");
             return list.GetCellRootByIndex(page).GetChild(index).GetComponent<SkinCell>();
-        }
-
-        static void ClickCell(int page, int index)
-        {
-            Cell(page, index).GetComponent<Button>().onClick.Invoke();
         }
 
         static string TopIconShader()
@@ -164,7 +162,7 @@ namespace SydaTia.Tests
             session.Run("click GameStartPanel m_SkinButton");
             session.Run("swipe left");
             session.Run("swipe left");
-            ClickCell(2, 0);
+            session.Run("cell 2 0");
             Assert.Equal(8, SkinMgr.S.GetCurrentUsedSkinID());
             Assert.Equal("Boss-150-01", Shown("SkinPanel", "m_TopSkinIcon"));
             Assert.Equal("Wheel", Shown("SkinPanel", "m_BossName"));
@@ -183,7 +181,7 @@ namespace SydaTia.Tests
             var session = Game.Boot();
             session.Run("click GameStartPanel m_SkinButton");
             Assert.False(Visible("SkinPanel", "m_NormalPurchButton"));
-            ClickCell(0, 2);
+            session.Run("cell 0 2");
             Assert.Equal(0, SkinMgr.S.GetCurrentUsedSkinID());
             Assert.True(Visible("SkinPanel", "m_NormalPurchButton"));
             Assert.Equal("Sprites/Silhouette", TopIconShader());
@@ -207,7 +205,7 @@ namespace SydaTia.Tests
             var session = Game.Boot();
             PlayerInfoMgr.AddCoins(249);
             session.Run("click GameStartPanel m_SkinButton");
-            ClickCell(0, 2);
+            session.Run("cell 0 2");
             bool mask = Visible("SkinPanel", "m_RandomPurchMask");
             session.Run("click SkinPanel m_NormalPurchButton");
             session.Run("click SkinPanel m_RandomPurchButton");
@@ -252,7 +250,7 @@ namespace SydaTia.Tests
             AdsMgr.S.SetTestAd(true, true);
             session.Run("click GameStartPanel m_SkinButton");
             session.Run("swipe left");
-            ClickCell(1, 0);
+            session.Run("cell 1 0");
             Assert.True(Visible("SkinPanel", "m_TopADButton"));
             Assert.Equal("enabled", Shown("SkinPanel", "m_TopADButton"));
             Assert.Equal("4 LEFT", Shown("SkinPanel", "m_ADPurchButtonNum"));
@@ -315,6 +313,12 @@ namespace SydaTia.Tests
             Assert.Equal("5:59:59", Shown("GameStartPanel", "m_DailyGiftAlerm"));
             session.Run("click CoinsPopPanel m_CloseButton");
             Assert.Null(Session.FindPanel("CoinsPopPanel"));
+            // During the countdown the gift button takes no click.
+            var output = new StringWriter();
+            new Session(output).Run("click GameStartPanel m_DailyGiftButton");
+            Assert.Contains("GameStartPanel.m_DailyGiftButton is disabled", output.ToString());
+            Assert.Null(Session.FindPanel("CoinsPopPanel"));
+            Assert.Equal(100, PlayerInfoMgr.playerCoins);
 
             session.Run("click GameStartPanel m_StartButton");
             session.Run("wait 1.5");
