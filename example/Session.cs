@@ -48,9 +48,11 @@ namespace SydaTia.Example
                     }
                     break;
                 case "cell":
+                    // Only the page the list view has moved to is in view; the cells of the other pages are off screen.
                     var list = (UGridListView)PanelField("SkinPanel", "m_ListView");
+                    int page = int.Parse(words[1]);
                     Click("SkinPanel cell " + words[1] + " " + words[2],
-                        list == null ? null : list.GetCellRootByIndex(int.Parse(words[1])).GetChild(int.Parse(words[2])).GetComponent<Button>());
+                        list == null || page != (int)Scene.Get(list, "m_CurrentIndex") ? null : list.GetCellRootByIndex(page).GetChild(int.Parse(words[2])).GetComponent<Button>());
                     break;
                 case "tap":
                     EasyTouch.RaiseTouchStart(new Gesture { isOverGui = false });

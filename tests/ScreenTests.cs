@@ -181,6 +181,13 @@ namespace SydaTia.Tests
             var session = Game.Boot();
             session.Run("click GameStartPanel m_SkinButton");
             Assert.False(Visible("SkinPanel", "m_NormalPurchButton"));
+            // Page 1's cells are off screen while page 0 is shown.
+            var output = new StringWriter();
+            new Session(output).Run("cell 1 0");
+            Assert.Contains("SkinPanel cell 1 0 is not on screen", output.ToString());
+            Assert.False(Visible("SkinPanel", "m_NormalPurchButton"));
+            Assert.False(Visible("SkinPanel", "m_TopADButton"));
+            Assert.Equal("Coins-150-01", Shown("SkinPanel", "m_TopSkinIcon"));
             session.Run("cell 0 2");
             Assert.Equal(0, SkinMgr.S.GetCurrentUsedSkinID());
             Assert.True(Visible("SkinPanel", "m_NormalPurchButton"));
