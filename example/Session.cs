@@ -38,11 +38,11 @@ namespace SydaTia.Example
                     Host.Advance(float.Parse(words[1], CultureInfo.InvariantCulture), Scene.Frame);
                     break;
                 case "click":
-                    Click(words[1] + "." + words[2], (Button)PanelField(words[1], words[2]));
+                    Click(words[1], words[1] + "." + words[2], (Button)PanelField(words[1], words[2]));
                     break;
                 case "toggle":
                     var toggle = (Toggle)PanelField(words[1], words[2]);
-                    if (Reaches(words[1] + "." + words[2], toggle))
+                    if (Reaches(words[1], words[1] + "." + words[2], toggle))
                     {
                         toggle.isOn = words[3] == "on";
                     }
@@ -51,11 +51,12 @@ namespace SydaTia.Example
                     // Only the page the list view has moved to is in view; the cells of the other pages are off screen.
                     var list = (UGridListView)PanelField("SkinPanel", "m_ListView");
                     int page = int.Parse(words[1]);
-                    Click("SkinPanel cell " + words[1] + " " + words[2],
+                    Click("SkinPanel", "SkinPanel cell " + words[1] + " " + words[2],
                         list == null || page != (int)Scene.Get(list, "m_CurrentIndex") ? null : list.GetCellRootByIndex(page).GetChild(int.Parse(words[2])).GetComponent<Button>());
                     break;
                 case "tap":
-                    EasyTouch.RaiseTouchStart(new Gesture { isOverGui = false });
+                    // The mask panel covers the whole screen: a touch then is over the UI.
+                    EasyTouch.RaiseTouchStart(new Gesture { isOverGui = UIMgr.S.FindPanel(EngineUI.MaskPanel) != null });
                     break;
                 case "swipe":
                     EasyTouch.RaiseSwipeEnd(new Gesture { swipeVector = new Vector2(words[1] == "left" ? -1 : 1, 0) });
@@ -154,11 +155,12 @@ namespace SydaTia.Example
         }
 
         /// <summary>
-        /// As Unity's event system: a control of a closed panel, hidden in the hierarchy or not interactable gets no click.
+        /// As Unity's event system: a control of a closed panel, under a mask, hidden in the hierarchy or not interactable
+        /// gets no click.
         /// </summary>
-        bool Reaches(string name, Selectable control)
+        bool Reaches(string panelName, string name, Selectable control)
         {
-            string why = control == null ? "not on screen" : !control.gameObject.activeInHierarchy ? "hidden" : !control.interactable ? "disabled" : null;
+            string why = control == null ? "not on screen" : Covered(panelName) ? "covered" : !control.gameObject.activeInHierarchy ? "hidden" : !control.interactable ? "disabled" : null;
             if (why != null)
             {
                 m_Out.WriteLine(name + " is " + why);
@@ -166,9 +168,23 @@ namespace SydaTia.Example
             return why == null;
         }
 
-        void Click(string name, Button button)
+        /// <summary>
+        /// The skin shop's random-unlock mask covers the shop; the mask panel covers every panel but the one that opened it.
+        /// </summary>
+        static bool Covered(string panelName)
         {
-            if (Reaches(name, button))
+            var shopMask = panelName == "SkinPanel" ? (GameObject)PanelField(panelName, "m_RandomPurchMask") : null;
+            if (shopMask != null && shopMask.activeInHierarchy)
+            {
+                return true;
+            }
+            var mask = UIMgr.S.FindPanel(EngineUI.MaskPanel);
+            return mask != null && !((List<AbstractPanel>)Scene.Get(FindPanel(panelName), "m_DependPanels")).Contains(mask);
+        }
+
+        void Click(string panelName, string name, Button button)
+        {
+            if (Reaches(panelName, name, button))
             {
                 button.onClick.Invoke();
             }

@@ -251,6 +251,22 @@ namespace SydaTia.Tests
         }
 
         [Fact]
+        public void WhileTheRandomUnlockRunsItsMaskCoversTheShop()
+        {
+            var session = Game.Boot();
+            PlayerInfoMgr.AddCoins(300);
+            var output = new StringWriter();
+            session.Run("click GameStartPanel m_SkinButton");
+            session.Run("click SkinPanel m_RandomPurchButton");
+            new Session(output).Run("click SkinPanel m_RandomPurchButton");
+            Assert.Contains("SkinPanel.m_RandomPurchButton is covered", output.ToString());
+            session.Run("wait 6");
+            Assert.Equal(50, PlayerInfoMgr.playerCoins);
+            Assert.Equal(2, Data.m_UnlockSkinsID.Count);
+            Assert.Equal("2/6", Shown("SkinPanel", "m_ProgressAmount"));
+        }
+
+        [Fact]
         public void AnAdSkinUnlocksAfterItsCounterOfAds()
         {
             var session = Game.Boot();
@@ -494,6 +510,25 @@ namespace SydaTia.Tests
             Assert.Null(Session.FindPanel("MaskPanel"));
             session.Run("wait 125");
             Assert.Null(Session.FindPanel("SuggestionPanel"));
+        }
+
+        [Fact]
+        public void WhileTheRatePromptIsOpenItsMaskCoversTheOtherPanels()
+        {
+            var session = Game.Boot();
+            session.Run("pause on");
+            session.Run("pause off");
+            session.Run("wait 186");
+            var output = new StringWriter();
+            new Session(output).Run("click GameStartPanel m_StartButton");
+            Assert.Contains("GameStartPanel.m_StartButton is covered", output.ToString());
+            Assert.Equal(GameplayMgr.GameplayStateID.LevelInit, GameplayMgr.S.stateMachine.currentStateId);
+
+            session.Run("click SuggestionPanel m_BtnClose");
+            session.Run("wait 0.5");
+            session.Run("click GameStartPanel m_StartButton");
+            session.Run("wait 1.5");
+            Assert.Equal(GameplayMgr.GameplayStateID.LevelPlaying, GameplayMgr.S.stateMachine.currentStateId);
         }
 
         // ---- Focus ----
