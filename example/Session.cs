@@ -173,8 +173,7 @@ namespace SydaTia.Example
         /// </summary>
         static bool Covered(string panelName)
         {
-            var shopMask = panelName == "SkinPanel" ? (GameObject)PanelField(panelName, "m_RandomPurchMask") : null;
-            if (shopMask != null && shopMask.activeInHierarchy)
+            if (panelName == "SkinPanel" && ((GameObject)PanelField(panelName, "m_RandomPurchMask")).activeInHierarchy)
             {
                 return true;
             }
