@@ -135,8 +135,10 @@ namespace SydaTia.Game
 
             EasyTouch.On_SwipeEnd += OnSwipeEvent;
             // Setting isOn fires onValueChanged when the stored value differs, which runs
-            // SelectAllButonEvent and may start the cycling timer.
+            // SelectAllButonEvent and may start the cycling timer; a toggle already on starts it
+            // here.
             m_SelectAllButton.isOn = DataClassHandler<GameData>.data.GetSelectAllSkins();
+            if (m_SelectAllButton.isOn && m_SelectAllSkinsTimer < 0) SelectAllButonEvent(true);
         }
         protected override void OnClose()
         {
@@ -197,8 +199,8 @@ namespace SydaTia.Game
 
 
         /// <summary>
-        /// Runs for each page the list view renders; the root remembered here is the one random
-        /// purchase animates.
+        /// Runs for each page the list view renders; random purchase takes the root of the page in
+        /// view.
         /// </summary>
         private void OnCellRender(Transform root, int index)
         {
@@ -667,6 +669,7 @@ namespace SydaTia.Game
                 m_RandomPurchMask.SetActive(true);
                 List<TDBullectTheme> Skins = TMonoSingleton<SkinMgr>.S.GetLockSkinsWithType((SkinType)m_Index);
 
+                m_ViewRoot = m_ListView.GetCellRootByIndex(m_Index);
                 m_ViewRoot.GetComponent<SkinCellContainer>().ResetSelectedState();
                 m_ViewRoot.GetComponent<SkinCellContainer>().RandomPurchAnim(Skins, () => { 
                     UpdateRandomPurchButtonState();

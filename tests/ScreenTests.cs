@@ -251,6 +251,21 @@ namespace SydaTia.Tests
         }
 
         [Fact]
+        public void AfterSwipesTheRandomUnlockAnimatesThePageInView()
+        {
+            var session = Game.Boot();
+            SkinMgr.S.AddCurrentUnlockedBossSkins(8);
+            SkinMgr.S.SetCurrentUsedSkinID(8);
+            PlayerInfoMgr.AddCoins(250);
+            session.Run("click GameStartPanel m_SkinButton");
+            session.Run("swipe right");
+            session.Run("swipe right");
+            session.Run("click SkinPanel m_RandomPurchButton");
+            session.Run("wait 0.1");
+            Assert.Single(Enumerable.Range(0, 6), i => Cell(0, i).transform.GetChild(2).gameObject.activeSelf);
+        }
+
+        [Fact]
         public void WhileTheRandomUnlockRunsItsMaskCoversTheShop()
         {
             var session = Game.Boot();
@@ -317,6 +332,17 @@ namespace SydaTia.Tests
             session.Run("wait 0.5");
             Assert.Equal("Coins-150-01", Shown("SkinPanel", "m_TopSkinIcon"));
             Assert.Equal(0, SkinMgr.S.GetCurrentUsedSkinID());
+
+            // Closed with select-all on, the shop reopens cycling; turning it off restores the icon and the frame.
+            session.Run("toggle SkinPanel m_SelectAllButton on");
+            session.Run("click SkinPanel m_BackButton");
+            session.Run("click GameStartPanel m_SkinButton");
+            Assert.Equal("Coins-150-01", Shown("SkinPanel", "m_TopSkinIcon"));
+            session.Run("wait 0.75");
+            Assert.Equal("Coins-150-04", Shown("SkinPanel", "m_TopSkinIcon"));
+            session.Run("toggle SkinPanel m_SelectAllButton off");
+            Assert.Equal("Coins-150-01", Shown("SkinPanel", "m_TopSkinIcon"));
+            Assert.True(Cell(0, 0).transform.GetChild(2).gameObject.activeSelf);
         }
 
         // ---- Daily gift ----
