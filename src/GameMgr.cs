@@ -8,8 +8,7 @@ namespace SydaTia.Game
     /// </summary>
     public class GameMgr : MonoBehaviour
     {
-        // The table caches are static, and InitNormalScoreColorDic and InitRateBoss only add, so they run once per
-        // process.
+        // The table caches are static, so the tables are read once per process.
         private static bool s_TablesLoaded;
 
         void Start()

@@ -193,8 +193,8 @@ namespace SydaTia.Game
         /// </summary>
         public static void InitNormalScoreColorDic()
 		{
-            // Run once per Parse. This dictionary is only ever added to, and Dictionary.Add throws
-            // on an id already present.
+            // Run after each Parse. The dictionary is cleared first, so a reload replaces it.
+            normalColorDic.Clear();
             foreach (TDBackgroundColor tDBackgroundColor in m_DataList)
             {
                 if (tDBackgroundColor.bossId == 0)

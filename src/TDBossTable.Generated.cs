@@ -145,7 +145,8 @@ namespace SydaTia.Game
 		public static void InitRateBoss()
 		{
 			// Rows with bossStage 0 form the random pool, while the other rows are tied to stages.
-			// This list is never cleared, so call this once after Parse.
+			// The list is cleared first, so call this after each Parse.
+			bossList.Clear();
 			foreach (TDBoss tDBoss in m_DataList)
 			{
 				if (tDBoss.bossStage == 0)

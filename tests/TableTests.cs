@@ -17,6 +17,10 @@ namespace SydaTia.Tests
         public void NormalColoursAreTheBosslessRowsAndTheNextOneDiffers()
         {
             Assert.Equal(new[] { 0, 1, 2, 3, 4 }, TDBackgroundColorTable.normalColorDic.Keys.OrderBy(k => k));
+            // A reload of the table and its normal colours replaces them.
+            TableLoader.Load(TDBackgroundColorTable.metaData);
+            TDBackgroundColorTable.InitNormalScoreColorDic();
+            Assert.Equal(new[] { 0, 1, 2, 3, 4 }, TDBackgroundColorTable.normalColorDic.Keys.OrderBy(k => k));
             for (int seed = 0; seed < 20; seed++)
             {
                 UnityEngine.Random.InitState(seed);
