@@ -89,7 +89,7 @@ namespace SydaTia.Game
                             }
                             m_Time = m_TimeList[m_ScoreCount];
                             ChangeRadis();
-                        }).SetLoops(-1);
+                        }).SetLoops(-1).SetTarget(m_Boss1Circle.transform);
                 }
             });
 
@@ -214,7 +214,8 @@ namespace SydaTia.Game
 
         private void Update()
         {
-            AdjustCollider();
+            // The colliders follow the mask until ChangeRadis turns the box off for the score band.
+            if (m_BoxCollider2D.enabled) AdjustCollider();
         }
 
     }

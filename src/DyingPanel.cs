@@ -57,6 +57,12 @@ namespace SydaTia.Game
             });
         }
 
+        protected override void OnClose()
+        {
+            // The countdown stops with the panel, whichever way it closes.
+            m_DyingCircleImg.DOKill();
+        }
+
         private void InitDyingPanel()
         {
             m_StageNum.text = string.Format("STAGE {0}", TMonoSingleton<LevelMgr>.S.Stage);
