@@ -73,8 +73,7 @@ namespace SydaTia.Game
             }
         }
         /// <summary>
-        /// When the background has not been created yet, this call only creates it and the
-        /// requested colours are not applied or tweened.
+        /// When the background has not been created yet, this call creates it first.
         /// </summary>
         public void SetBGColor(Color main,Color second,float duration)
         {
@@ -84,6 +83,7 @@ namespace SydaTia.Game
                 GameObject bgPrefabRes = loader.LoadSync("SceneBG") as GameObject;
                 GameObject bgPrefab =  Instantiate(bgPrefabRes);
                 m_BG = bgPrefab.GetComponent<BGItem>();
+                m_BG.SetColor(main,second,duration);
             }
             else
             {

@@ -57,9 +57,9 @@ namespace SydaTia.Game
         {
             m_SkinData = theme;
             m_Parent = parent;
-            // A new loader is allocated on every InitData call; SetSilhouette passes it to the
-            // silhouette helper.
-            m_Loader = ResLoader.Allocate("temp");
+            // The loader is allocated on the first InitData call and kept; SetSilhouette passes it
+            // to the silhouette helper.
+            if (m_Loader == null) m_Loader = ResLoader.Allocate("temp");
         }
         public void InitUI()
         {
