@@ -215,7 +215,10 @@ namespace SydaTia.Game
         private void Update()
         {
             // The colliders follow the mask until ChangeRadis turns the box off for the score band.
-            if (m_BoxCollider2D.enabled) AdjustCollider();
+            if (m_BoxCollider2D.enabled)
+            {
+                AdjustCollider();
+            }
         }
 
     }

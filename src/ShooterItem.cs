@@ -21,7 +21,10 @@ namespace SydaTia.Game
         /// </summary>
         public void Init(Sprite m_sprite)
         {
-            if (m_Loader == null) m_Loader = ResLoader.Allocate("shooter");
+            if (m_Loader == null)
+            {
+                m_Loader = ResLoader.Allocate("shooter");
+            }
             transform.SetParent(GameplayMgr.S.trsRootEntity);
             transform.localPosition = Vector3.zero;
             m_BullectSprite.sprite = m_sprite;

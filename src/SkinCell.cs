@@ -59,7 +59,10 @@ namespace SydaTia.Game
             m_Parent = parent;
             // The loader is allocated on the first InitData call and kept; SetSilhouette passes it
             // to the silhouette helper.
-            if (m_Loader == null) m_Loader = ResLoader.Allocate("temp");
+            if (m_Loader == null)
+            {
+                m_Loader = ResLoader.Allocate("temp");
+            }
         }
         public void InitUI()
         {

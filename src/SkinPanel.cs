@@ -138,7 +138,10 @@ namespace SydaTia.Game
             // SelectAllButonEvent and may start the cycling timer; a toggle already on starts it
             // here.
             m_SelectAllButton.isOn = DataClassHandler<GameData>.data.GetSelectAllSkins();
-            if (m_SelectAllButton.isOn && m_SelectAllSkinsTimer < 0) SelectAllButonEvent(true);
+            if (m_SelectAllButton.isOn && m_SelectAllSkinsTimer < 0)
+            {
+                SelectAllButonEvent(true);
+            }
         }
         protected override void OnClose()
         {
