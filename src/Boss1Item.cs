@@ -15,7 +15,7 @@ namespace SydaTia.Game
         /// <summary>
         /// The starting hit points, used as the divisor for the colour blend.
         /// </summary>
-        private int m_IntiHp = 10;                      //初始化血量
+        private int m_InitHp = 10;                      //初始化血量
         private int m_Hp = 10;                          //血量
 
         //初始化得分物体,Id得分id,Mask遮罩的角度
@@ -25,7 +25,7 @@ namespace SydaTia.Game
 
             transform.Find("Score").tag = "Boss1";
 
-            m_Hp = 10;
+            m_Hp = m_InitHp;
             // Entries 2 and 3 of the colour row set the start and end of the damage colour blend.
             m_InitColor = TDBackgroundColorTable.GetColorById(colorId)[2].ToString().String2ColorHex();
             m_TargetColor = TDBackgroundColorTable.GetColorById(colorId)[3].ToString().String2ColorHex();
@@ -45,11 +45,11 @@ namespace SydaTia.Game
 
             m_Hp--;
 
-            int minusHp = m_IntiHp - m_Hp;
+            int minusHp = m_InitHp - m_Hp;
 
             // The colour moves toward the target with damage taken. For example, 4 hits out of 10
             // gives a blend of 0.4.
-            m_Sprite.color = Color.Lerp(m_InitColor, m_TargetColor, (float)minusHp / m_IntiHp);
+            m_Sprite.color = Color.Lerp(m_InitColor, m_TargetColor, (float)minusHp / m_InitHp);
 
             if ( m_Hp > 0)
             {

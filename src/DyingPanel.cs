@@ -85,7 +85,7 @@ namespace SydaTia.Game
         private void ADButtonEvent()
         {
             AdDisplayer.Builder().SetForceShow(true).
-                SetPlacementID("ContinueReward").
+                SetPlacementID(Define.CONTINUE_REWARD).
                 SetOnAdShowResultCallback((x, y, z) =>
                 {
                     // Revives only when both of the first two result flags are true. Otherwise the

@@ -77,7 +77,7 @@ namespace SydaTia.Game
         private void ResetValue()
         {
             m_IsPlay = false;
-            transform.position = new Vector3(0, 1, 0);
+            transform.position = m_OriginPos;
             transform.eulerAngles = Vector3.zero;
             m_MotionRoot_L.localPosition = Vector3.zero;
             m_MotionRoot_R.localPosition = Vector3.zero;

@@ -282,7 +282,7 @@ namespace SydaTia.Game
 
             if(m_InnerAd > 2)
             {
-                AdDisplayer.Builder().SetForceShow(false).SetPlacementID("RestartInter")
+                AdDisplayer.Builder().SetForceShow(false).SetPlacementID(Define.RESTART_INTER)
                         .SetOnAdShowResultCallback(OnAdComplete).Show("Restart_Inter");
             }
 

@@ -46,7 +46,7 @@ namespace SydaTia.Game
             this.transform.DOKill();
             _trsNormal.gameObject.SetActive(true);
             _trsDie.gameObject.SetActive(false);
-            this.transform.localPosition = new Vector3(5f, 3f, 0);
+            this.transform.localPosition = _v3InitPos;
             this.transform.DOLocalMoveX(1.8f, 0.5f).OnComplete(() =>
             {
                 // A closed CatmullRom path through the five points, played forward and back

@@ -107,8 +107,7 @@ namespace SydaTia.Game
             var r = 3.4f;
             var x = System.Math.Sqrt(System.Math.Pow(r, 2) / 2f);
             m_BoxCollider2D.offset = new Vector2((float)x, (float)x);
-            // 0.017453292 is pi / 180, converting degrees to radians for Math.Cos.
-            var f = System.Math.Cos(0.017453292f * m_Mask.transform.localEulerAngles.z) * r;              //扇形展开角度
+            var f = System.Math.Cos(Mathf.Deg2Rad * m_Mask.transform.localEulerAngles.z) * r;              //扇形展开角度
             m_BoxCollider2D.size = new Vector2(((float)x - (float)f) * 2, ((float)x - (float)f) * 2);
         }
 

@@ -121,7 +121,7 @@ namespace SydaTia.Game {
 			if (TSingleton<AdsMgr>.S.GetAdInterface("Reward0").isAdReady)
 			{
 				AdDisplayer.Builder().SetForceShow(true).
-					SetPlacementID("ADcoinsAddReward").
+					SetPlacementID(Define.ADCOINSADD_REWARD).
 					SetOnAdShowResultCallback((x, y, z) =>
 					{
 						// Fifty coins are granted only when both of the first two result flags are

@@ -695,7 +695,7 @@ namespace SydaTia.Game
             { 
                 AdDisplayer.Builder()
                     .SetForceShow(true)
-                    .SetPlacementID("ADcoinsAddReward")
+                    .SetPlacementID(Define.ADCOINSADD_REWARD)
                     .SetOnAdShowResultCallback((bAdClick, bComplete, s)=> 
                     { 
                         // Coins are granted only when the callback reports both flags true.
@@ -722,7 +722,7 @@ namespace SydaTia.Game
         {
                 AdDisplayer.Builder()
                     .SetForceShow(true)
-                    .SetPlacementID("ADskinsReward")
+                    .SetPlacementID(Define.ADSKINS_REWARD)
                     .SetOnAdShowResultCallback((bAdClick, bComplete, s) =>
                     {
                         if (bAdClick && bComplete)
