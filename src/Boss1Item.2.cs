@@ -41,7 +41,7 @@ namespace SydaTia.Game
         public override void Init(int id, int colorId)
         {
             base.Init(id, colorId);
-            var m_Ran = Random.Range(0, 3);
+            var index = Random.Range(0, 3);
             // The index runs 0..3 and picks both the score band and the time one growth takes.
             m_ScoreCount = Random.Range(0, 4);
             m_Time = m_TimeList[m_ScoreCount];
@@ -55,7 +55,7 @@ namespace SydaTia.Game
             }
 
             transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 85 * id * LevelMgr.S.m_IsLeft * -1 + LevelMgr.S.ScoreControl.scoreRotation));
-            m_Degree = m_InitDegreeList[m_Ran];
+            m_Degree = m_InitDegreeList[index];
             m_BoxCollider2D.enabled = true;
             m_Mask.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 2));
             m_MaskOpposite.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, -2));
@@ -102,7 +102,7 @@ namespace SydaTia.Game
 
             float d = 1;
             // m_IsLeft is a sign factor here, so the base angle is +25.4 or -25.4 degrees.
-            float m_Radis = LevelMgr.S.m_IsLeft * 25.4f;
+            float angle = LevelMgr.S.m_IsLeft * 25.4f;
             float sum = 0;
             float action = 0;
 
@@ -119,27 +119,27 @@ namespace SydaTia.Game
                 action = (m_ScoreList[m_ScoreCount] - 35) / 6;
                 sum = action - 2 - 27;
             }
-            m_Radis += sum;
+            angle += sum;
             // With d = 1 this is about 0.707, half of the diagonal of a unit square.
-            var m_CoolVector = System.Math.Sqrt(System.Math.Pow(d, 2) / 2);
+            var diagonalOffset = System.Math.Sqrt(System.Math.Pow(d, 2) / 2);
 
-            var m_CosVector2 = System.Math.Cos(Mathf.Deg2Rad * (m_Radis)) * d;
+            var bandCos = System.Math.Cos(Mathf.Deg2Rad * (angle)) * d;
 
-            m_PolygonCollider2D2.offset = new Vector2((float)m_CoolVector, -(float)m_CoolVector);
+            m_PolygonCollider2D2.offset = new Vector2((float)diagonalOffset, -(float)diagonalOffset);
 
             m_PolygonCollider2D1.points = new Vector2[] {
-            new Vector2( (float)m_CoolVector, 0),
-            new Vector2(-(float)m_CoolVector, 0),
-            new Vector2(-(float)m_CoolVector+(float)(m_CosVector2 *  Mathf.Sin(Mathf.Deg2Rad * m_Radis)), (float)(m_CosVector2 *  Mathf.Cos(Mathf.Deg2Rad * m_Radis))),
-            new Vector2((float)m_CoolVector+ (float)(m_CosVector2 *  Mathf.Sin(Mathf.Deg2Rad * m_Radis)),(float)(m_CosVector2 *  Mathf.Cos(Mathf.Deg2Rad * m_Radis)))
+            new Vector2( (float)diagonalOffset, 0),
+            new Vector2(-(float)diagonalOffset, 0),
+            new Vector2(-(float)diagonalOffset+(float)(bandCos *  Mathf.Sin(Mathf.Deg2Rad * angle)), (float)(bandCos *  Mathf.Cos(Mathf.Deg2Rad * angle))),
+            new Vector2((float)diagonalOffset+ (float)(bandCos *  Mathf.Sin(Mathf.Deg2Rad * angle)),(float)(bandCos *  Mathf.Cos(Mathf.Deg2Rad * angle)))
             };
 
             m_PolygonCollider2D2.points = new Vector2[] {
 
-            new Vector2( (float)(m_CoolVector) -2, (float)(m_CosVector2 *  Mathf.Cos(Mathf.Deg2Rad * m_Radis) -m_CoolVector)),
-            new Vector2(-(float) m_CoolVector +2, (float)(m_CosVector2 *  Mathf.Cos(Mathf.Deg2Rad * m_Radis) -m_CoolVector)),
-            new Vector2((-(float)m_CoolVector+(float)(m_CosVector2 *  Mathf.Sin(Mathf.Deg2Rad * m_Radis)))*1.02f, (float)(m_CosVector2 *  Mathf.Cos(Mathf.Deg2Rad * m_Radis))* 1.02f),
-            new Vector2(((float)m_CoolVector+ (float)(m_CosVector2 *  Mathf.Sin(Mathf.Deg2Rad * m_Radis)))* 1.02f,(float)(m_CosVector2 *  Mathf.Cos(Mathf.Deg2Rad * m_Radis))* 1.02f)
+            new Vector2( (float)(diagonalOffset) -2, (float)(bandCos *  Mathf.Cos(Mathf.Deg2Rad * angle) -diagonalOffset)),
+            new Vector2(-(float) diagonalOffset +2, (float)(bandCos *  Mathf.Cos(Mathf.Deg2Rad * angle) -diagonalOffset)),
+            new Vector2((-(float)diagonalOffset+(float)(bandCos *  Mathf.Sin(Mathf.Deg2Rad * angle)))*1.02f, (float)(bandCos *  Mathf.Cos(Mathf.Deg2Rad * angle))* 1.02f),
+            new Vector2(((float)diagonalOffset+ (float)(bandCos *  Mathf.Sin(Mathf.Deg2Rad * angle)))* 1.02f,(float)(bandCos *  Mathf.Cos(Mathf.Deg2Rad * angle))* 1.02f)
             };
 
         }
@@ -183,33 +183,33 @@ namespace SydaTia.Game
         private void AdjustCollider()
         {
             var d = 3.4f;
-            var m_CoolVector = System.Math.Sqrt(System.Math.Pow(d, 2) / 2);
+            var diagonalOffset = System.Math.Sqrt(System.Math.Pow(d, 2) / 2);
             m_PolygonCollider2D1.points = new Vector2[] {
             new Vector2( d, 0),
             new Vector2(-d, 0),
-            new Vector2(-d, (float)m_CoolVector),
-            new Vector2(d, (float)m_CoolVector) };
+            new Vector2(-d, (float)diagonalOffset),
+            new Vector2(d, (float)diagonalOffset) };
             m_PolygonCollider2D2.points = new Vector2[] {
-            new Vector2( (float)m_CoolVector, (float)m_CoolVector),
-            new Vector2(-(float)m_CoolVector, (float)m_CoolVector),
-            new Vector2(-(float)m_CoolVector, d),
-            new Vector2((float)m_CoolVector, d) };
+            new Vector2( (float)diagonalOffset, (float)diagonalOffset),
+            new Vector2(-(float)diagonalOffset, (float)diagonalOffset),
+            new Vector2(-(float)diagonalOffset, d),
+            new Vector2((float)diagonalOffset, d) };
 
-            var m_CosVector = System.Math.Cos(Mathf.Deg2Rad * (m_Mask.transform.localEulerAngles.z)) * d;
+            var maskCos = System.Math.Cos(Mathf.Deg2Rad * (m_Mask.transform.localEulerAngles.z)) * d;
 
-            m_BoxCollider2D.size = new Vector2((float)(m_CoolVector - m_CosVector) * 2, (float)(m_CoolVector - m_CosVector) * 2);
+            m_BoxCollider2D.size = new Vector2((float)(diagonalOffset - maskCos) * 2, (float)(diagonalOffset - maskCos) * 2);
 
             m_PolygonCollider2D1.points = new Vector2[] {
-            new Vector2( d, (float)m_CosVector),
-            new Vector2(-d, (float)m_CosVector),
-            new Vector2(-d, (float)m_CoolVector),
-            new Vector2(d, (float)m_CoolVector) };
+            new Vector2( d, (float)maskCos),
+            new Vector2(-d, (float)maskCos),
+            new Vector2(-d, (float)diagonalOffset),
+            new Vector2(d, (float)diagonalOffset) };
 
             m_PolygonCollider2D2.points = new Vector2[] {
-            new Vector2( (float)m_CoolVector, (float)m_CoolVector),
-            new Vector2(-(float)m_CoolVector, (float)m_CoolVector),
-            new Vector2(-(float)m_CoolVector, (float)m_CosVector),
-            new Vector2((float)m_CoolVector, (float)m_CosVector) };
+            new Vector2( (float)diagonalOffset, (float)diagonalOffset),
+            new Vector2(-(float)diagonalOffset, (float)diagonalOffset),
+            new Vector2(-(float)diagonalOffset, (float)maskCos),
+            new Vector2((float)diagonalOffset, (float)maskCos) };
         }
 
         private void Update()

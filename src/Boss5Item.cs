@@ -117,18 +117,18 @@ namespace SydaTia.Game
         public override void Attack(GameObject obj, BulletItem item )
         {
             m_NowHitObj = obj;
-            foreach (var i in m_BossScores)
+            foreach (var bossScore in m_BossScores)
             {
                 // A half still at 1 means the halves have not started turning, so the effect plays
                 // once and the loop stops.
-                if (i.MoveStep > 0)
+                if (bossScore.MoveStep > 0)
                 {
                     PlayEffect(item);
                     break;
                 }
                 else
                 {
-                    if (i.MoveStep == 0 && m_Left > 1)
+                    if (bossScore.MoveStep == 0 && m_Left > 1)
                     {
                         m_Left--;
                         PlayEffect(item);
@@ -139,13 +139,13 @@ namespace SydaTia.Game
 
         void PlayEffect(BulletItem item)
         {
-            GameObject m_Obj = GameObjectPoolMgr.S.Allocate("ElementPar");
-            m_Obj.transform.SetParent(GameplayMgr.S.transform);
-            ElementPar par = m_Obj.GetComponent<ElementPar>();
-            Boss5Score ss = m_NowHitObj.GetComponent<Boss5Score>();
+            GameObject parObj = GameObjectPoolMgr.S.Allocate("ElementPar");
+            parObj.transform.SetParent(GameplayMgr.S.transform);
+            ElementPar par = parObj.GetComponent<ElementPar>();
+            Boss5Score hitScore = m_NowHitObj.GetComponent<Boss5Score>();
             // The stage picks the effect type, with step 1 giving enum value 0; it needs
             // m_NowHitObj to hold a Boss5Score.
-            par.Play(ss.centerPointer.position, (ElementParType)(m_Step - 1), 180);
+            par.Play(hitScore.centerPointer.position, (ElementParType)(m_Step - 1), 180);
         }
 
         public void NextStep()

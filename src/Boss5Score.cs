@@ -100,8 +100,8 @@ namespace SydaTia.Game
         void AdjustCollider()
         {
             float d = 3.4f;
-            var m_CoolVector = Math.Sqrt(Math.Pow(d, 2) / 2);
-            m_Collider2d.offset = new Vector2((float)m_CoolVector, (float)m_CoolVector);
+            var diagonalOffset = Math.Sqrt(Math.Pow(d, 2) / 2);
+            m_Collider2d.offset = new Vector2((float)diagonalOffset, (float)diagonalOffset);
             var m_CosVector = Math.Cos(Mathf.Deg2Rad * (m_Mask1.transform.localEulerAngles.z)) * d;
         }
 
@@ -111,8 +111,8 @@ namespace SydaTia.Game
         {
             // The effect's pool name comes from the ElementParType2 member at step - 1, so the
             // enum names must match the pool keys.
-            string effect_Name = Enum.GetName(typeof(ElementParType2), m_Item.step - 1).ToString();
-            m_EffectObj = GameObjectPoolMgr.S.Allocate(effect_Name);
+            string effectName = Enum.GetName(typeof(ElementParType2), m_Item.step - 1).ToString();
+            m_EffectObj = GameObjectPoolMgr.S.Allocate(effectName);
             m_EffectObj.transform.SetParent(transform);
             m_EffectObj.transform.localPosition = Vector3.zero;
             m_EffectObj.transform.localEulerAngles = new Vector3(0, 0, 27);

@@ -31,9 +31,9 @@ namespace SydaTia.Game
             transform.Rotate(transform.forward * 700f * Time.deltaTime);
         }
 
-        public void SetDirection(Vector3 direction, ResLoader m_loader, Sprite m_sprite)
+        public void SetDirection(Vector3 direction, ResLoader loader, Sprite sprite)
         {
-            m_Sprite.sprite = m_sprite;
+            m_Sprite.sprite = sprite;
             m_TempColor = Helper.String2ColorHex(TDBackgroundColorTable.GetColorById(LevelMgr.S.nowColorId)[2].ToString());
             m_ParticleObj = LevelMgr.S.AllocateEffectShooter(m_ParticleObj, transform);
 

@@ -86,11 +86,11 @@ namespace SydaTia.Game
         {
             AdDisplayer.Builder().SetForceShow(true).
                 SetPlacementID(Define.CONTINUE_REWARD).
-                SetOnAdShowResultCallback((x, y, z) =>
+                SetOnAdShowResultCallback((isShowSuccess, isRewardSuccess, rewardID) =>
                 {
                     // Revives only when both of the first two result flags are true. Otherwise the
                     // panel stays open and the countdown keeps running.
-                    if (x && y)
+                    if (isShowSuccess && isRewardSuccess)
                     {
                         AfterADButtonEvent();
                     }

@@ -99,9 +99,9 @@ namespace SydaTia.Game
         {
             return m_SelectAllSkins;
         }
-        public void SetSelectAllSkins(bool args)
+        public void SetSelectAllSkins(bool isSelectAll)
         {
-            m_SelectAllSkins = args;
+            m_SelectAllSkins = isSelectAll;
             SetDataDirty();
         }
         /// <summary>
@@ -122,8 +122,8 @@ namespace SydaTia.Game
             // example 600 left and 250 s away leaves 350.
             if(m_DailyGiftTimer > 0)
             {
-                int d_timer = GetOfflineTimerTotalSeconds();
-                m_DailyGiftTimer = Mathf.Max(m_DailyGiftTimer - d_timer, 0);
+                int offlineSeconds = GetOfflineTimerTotalSeconds();
+                m_DailyGiftTimer = Mathf.Max(m_DailyGiftTimer - offlineSeconds, 0);
                 if (m_DailyGiftTimer > 0)
                 {
                     TMonoSingleton<LevelMgr>.S.StartDailyGiftTimer();

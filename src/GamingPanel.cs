@@ -73,9 +73,9 @@ namespace SydaTia.Game
 			int index = stage % 4;
 			if (index == 1)
 			{
-				foreach (var tmp in m_StageImgList)
+				foreach (var stageImg in m_StageImgList)
 				{
-					tmp.color = Color.white;
+					stageImg.color = Color.white;
 				}
 			}
 
@@ -92,9 +92,9 @@ namespace SydaTia.Game
 				m_Normal.SetActive(false);
 				m_StageTxt.text = strBoss;
 				m_StageTxt.color = start;
-				foreach (var tmp in m_StageImgList)
+				foreach (var stageImg in m_StageImgList)
 				{
-					tmp.color = start;
+					stageImg.color = start;
 				}
 			}
 

@@ -19,15 +19,15 @@ namespace SydaTia.Game
         /// <summary>
         /// Only 0 and 1 choose a gradient; any other value leaves the start colour unchanged.
         /// </summary>
-        public void SetColor(int whichBoos)
+        public void SetColor(int whichBoss)
         {
             var main = m_Par.main.startColor;
             var par = transform.GetComponent<ParticleSystem>().main;
-            if (whichBoos == 0)
+            if (whichBoss == 0)
             {
                 par.startColor = m_Gra1;
             }
-            if (whichBoos == 1)
+            if (whichBoss == 1)
             {
                 par.startColor = m_Gra2;
             }

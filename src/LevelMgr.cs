@@ -343,9 +343,9 @@ namespace SydaTia.Game
             {
                 this.m_LevelComponment = base.GetComponents<LevelComponment>();
             }
-            foreach(var i in this.m_LevelComponment)
+            foreach(var component in this.m_LevelComponment)
             {
-                i.levelMgr = this;
+                component.levelMgr = this;
             }
             var id = AudioMgr.S.PlayBg(TDConstTable.QueryString(ConstType.BGM_MAIN), true);
             AudioMgr.S.SetVolume(id, 0.8f);
@@ -436,7 +436,7 @@ namespace SydaTia.Game
             }
         }
 
-        public void CreateStageById(int stage, TDBoss m_Boss = null)
+        public void CreateStageById(int stage, TDBoss reviveBoss = null)
         {
             // Every stage divisible by 4 is a boss stage, and it waits for the boss intro
             // animation before building.
@@ -448,7 +448,7 @@ namespace SydaTia.Game
                 }
                 // A boss passed in on revive is not assigned here; the boss kept in the field is
                 // used, so boss must already be set for the color lookup.
-                if (m_Boss == null)
+                if (reviveBoss == null)
                 {
                     // The lookup uses m_Stage, not the stage argument; these differ only when the
                     // method is called directly with another value.

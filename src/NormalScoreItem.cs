@@ -42,8 +42,8 @@ namespace SydaTia.Game
 
             // Random.Range with int bounds excludes the upper bound, so the index is 0..2 and
             // stays inside m_InitDegreeList.
-            int m_Ran = UnityEngine.Random.Range(0, 3);
-            m_Degree = m_InitDegreeList[m_Ran];
+            int index = UnityEngine.Random.Range(0, 3);
+            m_Degree = m_InitDegreeList[index];
 
 
             m_Mask.transform.DOLocalRotate(new Vector3(0, 0, m_Degree), 0.5f);
@@ -89,12 +89,12 @@ namespace SydaTia.Game
             var d = 3.4f;
             // d/sqrt(2) ≈ 2.404 for d = 3.4, the x and y of a point at distance d on the 45 degree
             // diagonal.
-            var m_CoolVector = Math.Sqrt(Math.Pow(d, 2) / 2);
-            m_BoxCollider2D.offset = new Vector2((float)m_CoolVector, (float)m_CoolVector);
-            var m_CosVector = Math.Cos(Mathf.Deg2Rad * (m_Mask.transform.localEulerAngles.z)) * d;
+            var diagonalOffset = Math.Sqrt(Math.Pow(d, 2) / 2);
+            m_BoxCollider2D.offset = new Vector2((float)diagonalOffset, (float)diagonalOffset);
+            var maskCos = Math.Cos(Mathf.Deg2Rad * (m_Mask.transform.localEulerAngles.z)) * d;
             // The side is twice (2.404 - 3.4*cos(mask z)); at 63 degrees that is about
             // 2*(2.404-1.544) ≈ 1.72.
-            m_BoxCollider2D.size = new Vector2((float)(m_CoolVector - m_CosVector) * 2, (float)(m_CoolVector - m_CosVector) * 2);
+            m_BoxCollider2D.size = new Vector2((float)(diagonalOffset - maskCos) * 2, (float)(diagonalOffset - maskCos) * 2);
         }
 
         private void Update()

@@ -119,7 +119,7 @@ namespace SydaTia.Game
             {
                 item.IsCombo = false;
             }
-            int n = i;
+            int startIndex = i;
             // Loop ends when a target is found, the dictionary is empty, or the search comes back
             // to the starting index.
             while (i > 0 && scoreDic.Count != 0)
@@ -139,7 +139,7 @@ namespace SydaTia.Game
                     else
                     {
                         i--;
-                        if (n == i)                       
+                        if (startIndex == i)                       
                         {
                             break;
                         }

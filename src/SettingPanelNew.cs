@@ -37,11 +37,11 @@ public class SettingPanelNew : AbstractPanel {
         m_CloseButtonl.onClick.AddListener(CloseSelfPanel);
     }
 
-    private void ChangeMusic(bool arg0)
+    private void ChangeMusic(bool isOn)
     {
-        TMonoSingleton<AudioMgr>.S.isMusicEnable = arg0;
+        TMonoSingleton<AudioMgr>.S.isMusicEnable = isOn;
         // Each label is shown only while its toggle is on.
-        m_MusicToggleText.gameObject.SetActive(arg0);
+        m_MusicToggleText.gameObject.SetActive(isOn);
     }
 
     protected override void OnOpen()
@@ -53,16 +53,16 @@ public class SettingPanelNew : AbstractPanel {
         m_VibrationToggle.isOn = TSingleton<Setting>.S.isBuzzerAble;
     }
 
-    private void ChangeVibration(bool arg0)
+    private void ChangeVibration(bool isOn)
     {
-        TSingleton<Setting>.S.isBuzzerAble = arg0;
-        m_VibrationToggleText.gameObject.SetActive(arg0);
+        TSingleton<Setting>.S.isBuzzerAble = isOn;
+        m_VibrationToggleText.gameObject.SetActive(isOn);
     }
 
-    private void ChangeSoundState(bool arg0)
+    private void ChangeSoundState(bool isOn)
     {
-        TMonoSingleton<AudioMgr>.S.isSoundEnable = arg0;
-        m_SoundToggleText.gameObject.SetActive(arg0);
+        TMonoSingleton<AudioMgr>.S.isSoundEnable = isOn;
+        m_SoundToggleText.gameObject.SetActive(isOn);
     }
 }
 }

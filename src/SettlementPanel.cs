@@ -122,11 +122,11 @@ namespace SydaTia.Game {
 			{
 				AdDisplayer.Builder().SetForceShow(true).
 					SetPlacementID(Define.ADCOINSADD_REWARD).
-					SetOnAdShowResultCallback((x, y, z) =>
+					SetOnAdShowResultCallback((isShowSuccess, isRewardSuccess, rewardID) =>
 					{
 						// Fifty coins are granted only when both of the first two result flags are
 						// true.
-						if (x && y)
+						if (isShowSuccess && isRewardSuccess)
 						{
 							AfterADCoinsButtonEvent();
 						}

@@ -43,8 +43,8 @@ namespace SydaTia.Game
         {
             if(m_ShooterItem == null)
 			{
-                GameObject shooterbj = GameObjectPoolMgr.S.Allocate ("Shooter");        
-                m_ShooterItem = shooterbj.GetComponent<ShooterItem> ();
+                GameObject shooterObj = GameObjectPoolMgr.S.Allocate ("Shooter");        
+                m_ShooterItem = shooterObj.GetComponent<ShooterItem> ();
                 m_ShooterItem.Init(m_Sprite);
             }
             ResetRoateCount();
@@ -57,8 +57,8 @@ namespace SydaTia.Game
         public override void OnLevelStart()
         {
             TSingleton<EventSystem>.S.Register(EventID.OnStageChange, OnStageChange);
-            GameObject shooterbj = GameObjectPoolMgr.S.Allocate("Shooter");
-            m_ShooterItem = shooterbj.GetComponent<ShooterItem>();
+            GameObject shooterObj = GameObjectPoolMgr.S.Allocate("Shooter");
+            m_ShooterItem = shooterObj.GetComponent<ShooterItem>();
             m_Sprite = m_Loader.LoadSync(TDBullectThemeTable.GetData(PlayerInfoMgr.GetBullectTheme()).spriteName) as Sprite;
             m_ShooterItem.Init(m_Sprite);
         }

@@ -19,7 +19,7 @@ namespace SydaTia.Game
         /// Attaches under the gameplay root at its origin, so any previous position from pool reuse
         /// is discarded.
         /// </summary>
-        public void Init(Sprite m_sprite)
+        public void Init(Sprite sprite)
         {
             if (m_Loader == null)
             {
@@ -27,7 +27,7 @@ namespace SydaTia.Game
             }
             transform.SetParent(GameplayMgr.S.trsRootEntity);
             transform.localPosition = Vector3.zero;
-            m_BullectSprite.sprite = m_sprite;
+            m_BullectSprite.sprite = sprite;
         }
 
 

@@ -254,8 +254,8 @@ namespace SydaTia.Game
             if (CurrentSelectedSkinData != null)
             {
                 //更新顶部图标
-                var chosenSkinType = TMonoSingleton<SkinMgr>.S.isSkinUnlockedWithID(CurrentSelectedSkinData.id);
-                if (chosenSkinType)
+                var isUnlocked = TMonoSingleton<SkinMgr>.S.isSkinUnlockedWithID(CurrentSelectedSkinData.id);
+                if (isUnlocked)
                 {
                     m_TopSkinIcon.material = null;
                     m_TopSkinIcon.color = new Color(1, 1, 1);
@@ -270,7 +270,7 @@ namespace SydaTia.Game
 
                 // Locked skins with a special sprite show that sprite; the string "Null" in the
                 // data marks that none is set.
-                if (!chosenSkinType && (CurrentSelectedSkinData.specailSpriteName != "Null"))
+                if (!isUnlocked && (CurrentSelectedSkinData.specailSpriteName != "Null"))
                 {
                     strSkinPath = CurrentSelectedSkinData.specailSpriteName;
                     m_TopSkinIcon.sprite = FindSprite(strSkinPath);
@@ -744,11 +744,11 @@ namespace SydaTia.Game
         /// Saves the flag first, since UpdateTopGroup and UpdateTopSkinIcon read it from the saved
         /// data.
         /// </summary>
-        void SelectAllButonEvent(bool args)
+        void SelectAllButonEvent(bool isOn)
         {
-            DataClassHandler<GameData>.data.SetSelectAllSkins(args);
-            m_SelectAllOnText.gameObject.SetActive(args);
-            if (args)
+            DataClassHandler<GameData>.data.SetSelectAllSkins(isOn);
+            m_SelectAllOnText.gameObject.SetActive(isOn);
+            if (isOn)
             {
                 m_TopSkinIcon.color = new Color(1, 1, 1);
                 m_TopSkinIcon.material = null;
@@ -772,9 +772,9 @@ namespace SydaTia.Game
             }
         }
 
-        public void UpdateSelectAllButtonState(bool args)
+        public void UpdateSelectAllButtonState(bool isOn)
         {
-            m_SelectAllButton.isOn = args;
+            m_SelectAllButton.isOn = isOn;
         }
     }
 
