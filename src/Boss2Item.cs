@@ -131,7 +131,7 @@ namespace SydaTia.Game
                 return;
             }
 
-            transform.Find("Body").transform.localEulerAngles += new Vector3(0f, 0f, 90 * Time.deltaTime * m_Rotation);
+            transform.Find("Body").localEulerAngles += new Vector3(0f, 0f, 90 * Time.deltaTime * m_Rotation);
         }
 #endregion
 

@@ -102,7 +102,6 @@ namespace SydaTia.Game
             float d = 3.4f;
             var diagonalOffset = Math.Sqrt(Math.Pow(d, 2) / 2);
             m_Collider2d.offset = new Vector2((float)diagonalOffset, (float)diagonalOffset);
-            var m_CosVector = Math.Cos(Mathf.Deg2Rad * (m_Mask1.transform.localEulerAngles.z)) * d;
         }
 
         GameObject m_EffectObj;
@@ -111,7 +110,7 @@ namespace SydaTia.Game
         {
             // The effect's pool name comes from the ElementParType2 member at step - 1, so the
             // enum names must match the pool keys.
-            string effectName = Enum.GetName(typeof(ElementParType2), m_Item.step - 1).ToString();
+            string effectName = Enum.GetName(typeof(ElementParType2), m_Item.step - 1);
             m_EffectObj = GameObjectPoolMgr.S.Allocate(effectName);
             m_EffectObj.transform.SetParent(transform);
             m_EffectObj.transform.localPosition = Vector3.zero;

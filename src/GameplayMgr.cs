@@ -338,7 +338,7 @@ namespace SydaTia.Game
                     // not carry over particles from an earlier use.
                     par.Clear();
                     par.Play();
-                    (LevelMgr.S).CallWithDelay(() =>
+                    LevelMgr.S.CallWithDelay(() =>
                     {
                         GameObjectPoolMgr.S.Recycle(breakPar);
                         UIMgr.S.OpenPanel(UIID.SettlementPanel);

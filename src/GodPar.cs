@@ -21,7 +21,6 @@ namespace SydaTia.Game
         /// </summary>
         public void SetColor(int whichBoss)
         {
-            var main = m_Par.main.startColor;
             var par = transform.GetComponent<ParticleSystem>().main;
             if (whichBoss == 0)
             {

@@ -166,8 +166,7 @@ namespace SydaTia.Game
 
         public List<TDBullectTheme> GetLockSkinsWithType(SkinType type)
         {
-            List<TDBullectTheme> retList = m_SkinsDic[type].Where((x) => { return !GetUnlockSkinsID().Contains(x.id); }).ToList();
-            return retList;
+            return m_SkinsDic[type].Where((x) => { return !GetUnlockSkinsID().Contains(x.id); }).ToList();
         }
 
         Dictionary<SkinType, List<int>> m_UnlockSkinsDic;

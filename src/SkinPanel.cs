@@ -266,7 +266,7 @@ namespace SydaTia.Game
                     SpriteSilhouetteHelper.SetSilhouetteWithColor(new Color32(8, 41, 107, 255), ref m_TopSkinIcon, m_Loader);
                 }
 
-                System.String strSkinPath = null;
+                string strSkinPath = null;
 
                 // Locked skins with a special sprite show that sprite; the string "Null" in the
                 // data marks that none is set.

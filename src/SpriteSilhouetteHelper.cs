@@ -10,8 +10,7 @@ public class SpriteSilhouetteHelper
     public static void SetSilhouetteWithColor(Color32 color, ref Image image, ResLoader loader)
     {
         image.material = loader.LoadSync("Spirite_Silhouette_mat") as Material;
-        string tName = image.material.shader.name;
-        image.material.shader = Shader.Find(tName);
+        image.material.shader = Shader.Find(image.material.shader.name);
         image.color = color;
     }
 }
