@@ -214,9 +214,8 @@ namespace SydaTia.Game
 			{
 				if (tDBackgroundColor.id == id)
 				{
-					string[] temp = new string[]{tDBackgroundColor.bgTop, tDBackgroundColor.bgBottom, tDBackgroundColor.score,
+					return new string[]{tDBackgroundColor.bgTop, tDBackgroundColor.bgBottom, tDBackgroundColor.score,
 						tDBackgroundColor.scoreBg, tDBackgroundColor.center, tDBackgroundColor.spriteBg};
-					return temp;
 				}
 			}
 			// Null when no row has this id.
